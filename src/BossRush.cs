@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using OuyaSDK;
+using static OuyaSDK;
 
 public class BossRush : MonoBehaviour
 {
@@ -54,7 +54,7 @@ public class BossRush : MonoBehaviour
         {
 
             bool s = false;
-            s = OuyaInput.GetButtonDown(0, OuyaSDK.KeyEnum.BUTTON_A);
+            s = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
             if(s)
             {
                 // A pause toggle on controller 0; timeScale 0 also halts the boss timers that use

@@ -41,7 +41,7 @@ public class HUDController : MonoBehaviour
             }
         }
 
-        if (Game.s_Mode != GameMode.REGULAR)
+        if (Game.s_Mode != ModeType.EASY)
         {
             shieldDisplay.SetActive(false);
             shieldText.gameObject.SetActive(false);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using OuyaSDK;
+using static OuyaSDK;
 
 /// <summary>
 /// Runs the game flow. Odd stages have waves 1-10, even stages add a boss as wave 11, and the game

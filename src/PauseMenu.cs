@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using OuyaSDK;
+using static OuyaSDK;
 
 public class PauseMenu : MonoBehaviour
 {

@@ -45,7 +45,7 @@ public class Player : MonoBehaviour
         halfSize = p_SpriteRenderer.bounds.extents;
         p_PixelsPerUnit = p_SpriteRenderer.sprite.pixelsPerUnit;
 
-        if (Game.s_Mode == Game.GameModes.Easy)
+        if (Game.s_Mode == ModeType.EASY)
         {
             shield = maxShield;
             shieldObject.SetActive(true);
@@ -143,7 +143,7 @@ public class Player : MonoBehaviour
                     state = ACTIVE;
                     timer = 0f;
 
-                    if (Game.s_Mode == Game.GameModes.Easy)
+                    if (Game.s_Mode == ModeType.EASY)
                     {
                         shield = maxShield;
                         shieldObject.SetActive(true);
@@ -288,7 +288,7 @@ public class Player : MonoBehaviour
             if (enemyShot != null)
             {
                 // easy game mode have shield functionality
-                if (Game.s_Mode == Game.GameModes.Easy)
+                if (Game.s_Mode == ModeType.EASY)
                 {
                     // With maxShield 1 the first hit takes the shield to 0 and breaks it; a hit
                     // with the shield at 0 goes below 0 and kills.

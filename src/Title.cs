@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using OuyaSDK;
+using static OuyaSDK;
 
 public class Title : MonoBehaviour {
 
