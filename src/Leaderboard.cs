@@ -19,14 +19,16 @@ public class Leaderboard : MonoBehaviour
     public void Initialize(int type)
     {
         type = Mathf.Clamp(type, 0, 2);
-        StartCoroutine(RequestLeaderBoard(type, 0));
+        // Entries are stored under their ModeType value, and boss rush is ModeType.BOSSRUSH.
+        StartCoroutine(RequestLeaderBoard(type == 2 ? (int)ModeType.BOSSRUSH : type, 0));
     }
 
     private void Update()
     {
         // Get the y value of the controller or dpad
         float YValue = 0f;
-        YValue = OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_Y);
+        // Negated so up is positive, matching the D-pad overrides below.
+        YValue = -OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_Y);
         if (OuyaSDK.OuyaInput.GetButton(0, OuyaSDK.OuyaController.BUTTON_DPAD_UP))
         {
             YValue = 1f;
@@ -36,7 +38,6 @@ public class Leaderboard : MonoBehaviour
             YValue = -1f;
         }
         if (Mathf.Abs(YValue) < 0.25f) { YValue = 0; }
-        YValue = -YValue;
 
         // For Scrolling the LB when it has enough entries
         float scrollValue = lbScrollRect.verticalNormalizedPosition;

@@ -1,6 +1,6 @@
 // Stand-in for the OUYA SDK: the controller (read from the engine stand-in's input state, which
 // the host sets), the store and gamer info. The store answers unpaid: no receipt holds the product
-// and a purchase fails, unless a test's own call to MarkPurchased says otherwise.
+// and a purchase fails, unless a test's own call to SetPurchased says otherwise.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,8 +75,12 @@ public class OuyaSDK
     private static readonly List<IRequestReceiptsListener> receiptsListeners = new List<IRequestReceiptsListener>();
     private static readonly HashSet<string> purchased = new HashSet<string>();
 
-    /// <summary>For tests only: the store then holds a receipt for the product.</summary>
-    public static void MarkPurchased(string productId) { purchased.Add(productId); }
+    /// <summary>For tests only: whether the store holds a receipt for the product.</summary>
+    public static void SetPurchased(string productId, bool bought)
+    {
+        if (bought) purchased.Add(productId);
+        else purchased.Remove(productId);
+    }
 
     public static bool isIAPInitComplete() { return true; }
     public static void setSafeArea(float percentage) { }

@@ -47,6 +47,24 @@ namespace UnityEngine
             SwitchScene();
         }
 
+        /// <summary>Ends the running game: every object goes, kept ones too (a test's fresh start).</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
+            objects.Clear();
+            coroutines.Clear();
+            pendingDestroy.Clear();
+            contacts.Clear();
+            pendingScene = null;
+            pendingOperation = null;
+            quit = false;
+            Time.timeScale = 1f;
+            Input.controllerButtonsHeld.Clear();
+            Input.controllerAxes.Clear();
+            Input.controllerConnected = true;
+            Input.EndFrame();
+        }
+
         /// <summary>All live scene objects, in creation order.</summary>
         public static IEnumerable<GameObject> SceneObjects()
         {
