@@ -110,7 +110,7 @@ namespace UnityEngine
 
             if (pendingOperation != null)
             {
-                pendingOperation.progress = Math.Min(0.9f, pendingOperation.progress + 0.3f);
+                pendingOperation.progress = Math.Min(0.9f, pendingOperation.progress + 0.05f);
                 if (pendingOperation.progress >= 0.9f) pendingScene = pendingOperationScene;
             }
             if (pendingScene != null) SwitchScene();
@@ -340,7 +340,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(copy, Remap(f.GetValue(source), map));
                 }
