@@ -42,6 +42,54 @@ public sealed class Play : IDisposable
         return line == null ? null : line.Substring(name.Length + 2);
     }
 
+    /// <summary>From the title: PLAY, the mode (Easy, Normal or BossRush), Start.</summary>
+    public void StartGame(string mode)
+    {
+        Do("press O", "wait 1");
+        if (mode == "Easy") Do("press LEFT");
+        if (mode == "BossRush") Do("press RIGHT", "press RIGHT");
+        Do("press O", "wait 1");
+    }
+
+    /// <summary>Every `screen` over the next seconds, four a second.</summary>
+    public string Watch(double seconds)
+    {
+        string seen = "";
+        for (double t = 0; t < seconds; t += 0.25) seen += Do("wait 0.25", "screen");
+        return seen;
+    }
+
+    /// <summary>A player shot made where the target is, so it hits on the next frame.</summary>
+    public static void Shoot(Component target)
+    {
+        UnityEngine.Object.Instantiate(Game.player.shotPrefeb, target.transform.position, Quaternion.identity);
+    }
+
+    /// <summary>An enemy shot made on the player.</summary>
+    public static void ShootPlayer()
+    {
+        GameObject shot = Find<Boss>("Boss").gunTypes[0].GetComponent<Gun>().shotPrefab;
+        UnityEngine.Object.Instantiate(shot, Game.player.transform.position, Quaternion.identity);
+    }
+
+    /// <summary>Shoots each enemy of the running wave as it comes until all are dead.</summary>
+    public void KillWave()
+    {
+        EnemyManager manager = Find<EnemyManager>("EnemyManager");
+        for (int i = 0; i < 400 && manager.KillCount() < manager.enemies.Length; i++)
+        {
+            foreach (Enemy e in manager.enemies.Where(e => e.gameObject.activeInHierarchy && !e.isDead)) Shoot(e);
+            Do("wait 0.1");
+        }
+    }
+
+    /// <summary>Runs until the next wave has started.</summary>
+    public void NextWave()
+    {
+        int wave = Normal.wave, stage = Normal.stage;
+        for (int i = 0; i < 200 && wave == Normal.wave && stage == Normal.stage; i++) Do("wait 0.1");
+    }
+
     public static T Find<T>(string name)
     {
         return Runtime.SceneObjects().First(o => o.name == name).GetComponent<T>();
