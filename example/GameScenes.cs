@@ -81,6 +81,8 @@ namespace Example
             rush.bossText = Tmp("BossNumber", parts.canvas);
             rush.timeText = Tmp("Time", parts.canvas);
             rush.hud = parts.hud;
+            parts.hud.stageText.gameObject.SetActive(false);
+            parts.hud.waveText.gameObject.SetActive(false);
             rush.gameOver = parts.gameOver;
             rush.pauseOverlay = parts.pause.gameObject;
             rush.boss = parts.boss;

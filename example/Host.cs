@@ -36,14 +36,22 @@ namespace Example
             Runtime.RegisterScene("Easy", GameScenes.Easy);
             Runtime.RegisterScene("Normal", GameScenes.Normal);
             Runtime.RegisterScene("BossRush", GameScenes.BossRush);
+            Runtime.RegisterScene("PathEditor", EditorScene.PathEditor);
             Runtime.LoadScene(scene);
+            Frames(1);
         }
 
         public static void Run(string scene, TextReader input, TextWriter output)
         {
             Start(scene, output);
             string line;
-            while (!Runtime.quit && (line = input.ReadLine()) != null) Execute(line);
+            while (!Runtime.quit && (line = input.ReadLine()) != null)
+            {
+                // As in Unity, an exception in the game's event handlers is logged and play goes on.
+                try { Execute(line); }
+                catch (Exception e) when (!(e is FormatException || e is KeyNotFoundException || e is ArgumentException)) { Debug.LogError(e); }
+                catch (Exception) { output.WriteLine("Bad command: " + line); }
+            }
         }
 
         public static void Frames(int count)
@@ -106,9 +114,12 @@ namespace Example
             }
         }
 
+        /// <summary>The active object of that name, else the active button labelled so.</summary>
         private static GameObject Find(string name)
         {
-            GameObject go = Runtime.SceneObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+            List<GameObject> active = Runtime.SceneObjects().Where(o => o.activeInHierarchy).ToList();
+            GameObject go = active.FirstOrDefault(o => o.name == name)
+                ?? active.FirstOrDefault(o => o.GetComponent<Button>() != null && o.GetComponentInChildren<Text>()?.text == name);
             if (go == null) Runtime.output.WriteLine("No active object named " + name);
             return go;
         }

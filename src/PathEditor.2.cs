@@ -130,7 +130,7 @@ public class PathEditor : MonoBehaviour
 
 		char[] seperator = { '\\', '/' };
 
-		string[] paths = Directory.GetFiles(Application.dataPath + "/Prefabs/Paths/");
+		string[] paths = Directory.GetFiles(Application.dataPath + "/Paths/");
 		foreach (string s in paths)
 		{
 			if (!s.EndsWith(".meta"))

@@ -83,6 +83,23 @@ public sealed class Play : IDisposable
         }
     }
 
+    /// <summary>Shoots the current boss and whatever shields it (satellites, wings) until it is dead.</summary>
+    public void KillBoss()
+    {
+        for (int i = 0; i < 3000; i++)
+        {
+            Boss sceneBoss = Find<Boss>("Boss");
+            BossController prefabBoss = Runtime.SceneObjects().Select(o => o.GetComponent<BossController>()).FirstOrDefault(b => b != null && b.hits > 0);
+            bool sceneBossAlive = sceneBoss.gameObject.activeSelf && !sceneBoss.isDead;
+            if (prefabBoss == null && !sceneBossAlive) return;
+            foreach (GameObject o in Runtime.SceneObjects().Where(o => o.activeInHierarchy && (o.GetComponent<Satellite>() != null || o.GetComponent<WingControl>() != null)))
+                Shoot(o.transform);
+            if (prefabBoss != null) Shoot(prefabBoss);
+            else Shoot(sceneBoss);
+            Do("wait 0.05");
+        }
+    }
+
     /// <summary>Runs until the next wave has started.</summary>
     public void NextWave()
     {
