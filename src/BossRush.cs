@@ -91,6 +91,7 @@ public class BossRush : MonoBehaviour
                     {
                         //End game
                         gameOver.gameObject.SetActive(true);
+                        gameOver.Initialize(0, 0, bossIndex - 1, false);
                         Time.timeScale = 0f;
                     }
                     else
@@ -152,6 +153,8 @@ public class BossRush : MonoBehaviour
             if (Game.player.lives < 0)
             {
                 gameOver.gameObject.SetActive(true);
+                // The score is posted with the boss reached, which the boss rush board shows.
+                gameOver.Initialize(0, 0, bossIndex, false);
                 Time.timeScale = 0f;
             }
 

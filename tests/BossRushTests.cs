@@ -64,8 +64,9 @@ public class BossRushTests
     }
 
     [Fact]
-    public void LosingEveryLifeEndsTheRushAndTheClockStopsAt999_99()
+    public void LosingEveryLifeEndsTheRushWithItsBossOnTheBoardAndTheClockStopsAt999_99()
     {
+        using (new Scores())
         using (Play play = Unlocked())
         {
             play.StartGame("BossRush");
@@ -78,6 +79,9 @@ public class BossRushTests
             play.Do("wait 1.5");
             Assert.Equal("GAME OVER", play.Text("GameOverText"));
             Assert.Equal(0f, Time.timeScale);
+            play.Do("wait 1", "press DOWN", "press O", "wait 1", "press O", "wait 1", "press RIGHT", "press RIGHT", "press DOWN", "press O");
+            Assert.Equal("Boss", play.Text("Header"));
+            Assert.Equal("1", play.Text("Stage"));
         }
     }
 }

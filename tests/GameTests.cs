@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -290,10 +288,7 @@ public class GameTests
     [Fact]
     public void GameOverSavesTheHiScoreAndSendsTheScore()
     {
-        ScoreServer server = new ScoreServer(0);
-        IWebProxy proxy = HttpClient.DefaultProxy;
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Port);
-        try
+        using (new Scores())
         {
             using (Play play = new Play(bought: true, prefs: _ => PlayerPrefs.SetInt("normal hiscore", 100)))
             {
@@ -314,10 +309,6 @@ public class GameTests
                 Assert.Equal("2,500", play.Text("Score"));
                 Assert.Equal("1-1", play.Text("Stage"));
             }
-        }
-        finally
-        {
-            HttpClient.DefaultProxy = proxy;
         }
     }
 

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Http;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -122,10 +120,7 @@ public class MenuTests
     [Fact]
     public void LeaderboardListsTheModesScoresAndFiltersToThePlayersRow()
     {
-        ScoreServer server = new ScoreServer(0);
-        IWebProxy proxy = HttpClient.DefaultProxy;
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Port);
-        try
+        using (new Scores())
         {
             Post("bia_submitscore.php", "{\"type\":1,\"username\":\"amy\",\"score\":500,\"stage\":2,\"wave\":11,\"boss\":1}");
             Post("bia_submitscore.php", "{\"type\":1,\"username\":\"" + Environment.UserName + "\",\"score\":900,\"stage\":3,\"wave\":4,\"boss\":1}");
@@ -150,18 +145,12 @@ public class MenuTests
                 Assert.DoesNotContain("amy", board);
             }
         }
-        finally
-        {
-            HttpClient.DefaultProxy = proxy;
-        }
     }
 
     [Fact]
     public void AnUnreachableScoreServerLeavesTheBoardEmpty()
     {
-        IWebProxy proxy = HttpClient.DefaultProxy;
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
-        try
+        using (new Scores(1))
         {
             using (Play play = new Play())
             {
@@ -171,10 +160,6 @@ public class MenuTests
                 Assert.DoesNotContain("Rank:", shown);
                 Assert.Contains("selected: Filter", play.Do("press RIGHT", "screen"));
             }
-        }
-        finally
-        {
-            HttpClient.DefaultProxy = proxy;
         }
     }
 

@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -117,4 +119,17 @@ public sealed class Play : IDisposable
         Runtime.Reset();
         OuyaSDK.SetPurchased("BIA_PRODUCT", false);
     }
+}
+
+/// <summary>A score server on this machine that the game's requests reach, as with http_proxy.</summary>
+public sealed class Scores : IDisposable
+{
+    private readonly IWebProxy previous = HttpClient.DefaultProxy;
+
+    public Scores(int port = -1)
+    {
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + (port < 0 ? new ScoreServer(0).Port : port));
+    }
+
+    public void Dispose() { HttpClient.DefaultProxy = previous; }
 }

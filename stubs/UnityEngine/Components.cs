@@ -34,7 +34,7 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Vector2 mainTextureOffset;
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public Material(string name) { this.name = name; }
         public void SetFloat(string property, float value) { floats[property] = value; }
@@ -136,7 +136,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point;
-        public Collider2D collider;
     }
 
     public static class Physics2D
@@ -156,7 +155,7 @@ namespace UnityEngine
                     Vector2 toward = closest - c.center;
                     if (toward.magnitude > radius + c.worldRadius) continue;
                     Vector2 point = c.center + toward.normalized * Math.Min(c.worldRadius, toward.magnitude);
-                    hits.Add(Tuple.Create(along, new RaycastHit2D { point = point, collider = c }));
+                    hits.Add(Tuple.Create(along, new RaycastHit2D { point = point }));
                 }
             }
             return hits.OrderBy(h => h.Item1).Select(h => h.Item2).ToArray();
@@ -249,10 +248,10 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { isPlaying = oneShot != null; }
+        // Nothing is heard: the source only holds its clip and volume.
+        public void Play() { }
+        public void Stop() { }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 }

@@ -9,9 +9,9 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { UpArrow, DownArrow, LeftArrow, RightArrow }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { ForceSoftware }
 
     public static class Input
     {

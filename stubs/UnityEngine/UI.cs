@@ -139,7 +139,7 @@ namespace TMPro
 {
     using UnityEngine.UI;
 
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4 }
+    public enum FontStyles { Normal = 0, Underline = 4 }
 
     public class TMP_TextInfo
     {
