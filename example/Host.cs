@@ -98,6 +98,7 @@ namespace Example
                     break;
                 case "type":
                     InputField field = Find(arg)?.GetComponent<InputField>();
+                    if (field == null) break;
                     string text = words.Length > 2 ? words[2] : "";
                     field.text = text;
                     field.onEndEdit.Invoke(text);
