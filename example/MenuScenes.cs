@@ -121,7 +121,7 @@ namespace Example
                 Btn("LeaderboardBack", board, "Back", title.TransitionFromLeaderBoard),
                 Btn("Filter", board, "Filter", title.FilterPressed),
             };
-            Leaderboard leaderboard = Obj("Leaderboard", board).AddComponent<Leaderboard>();
+            Leaderboard leaderboard = Obj("LeaderboardList", board).AddComponent<Leaderboard>();
             leaderboard.lbScrollRect = leaderboard.gameObject.AddComponent<ScrollRect>();
             leaderboard.leaderboard = Obj("Entries", leaderboard.transform).transform;
             GameObject entry = Prefab("Entry");

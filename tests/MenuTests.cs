@@ -148,6 +148,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheBoardScrollsUpWithTheStickAndTheDPadAlike()
+    {
+        using (new Scores())
+        using (Play play = new Play())
+        {
+            play.Do("press O", "wait 1", "press DOWN", "press O");
+            ScrollRect scroll = Play.Find<ScrollRect>("LeaderboardList");
+            scroll.verticalNormalizedPosition = 0f;
+            play.Do("hold UP", "wait 0.25", "release UP");
+            Assert.Equal(0.25f, scroll.verticalNormalizedPosition, 2);
+            play.Do("axis LS_Y -1", "wait 0.25", "axis LS_Y 0");
+            Assert.Equal(0.5f, scroll.verticalNormalizedPosition, 2);
+            play.Do("hold DOWN", "wait 0.5", "release DOWN");
+            Assert.Equal(0f, scroll.verticalNormalizedPosition, 2);
+        }
+    }
+
+    [Fact]
     public void AnUnreachableScoreServerLeavesTheBoardEmpty()
     {
         using (new Scores(1))
