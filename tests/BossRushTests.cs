@@ -47,15 +47,15 @@ public class BossRushTests
             play.StartGame("BossRush");
             play.Do("wait 3");
             Play.ShootPlayer();
-            play.Do("wait 2.5");
+            play.Do("wait 1.2");
             Assert.Equal(2, Game.player.lives);
+            Game.player.GetComponent<CircleCollider2D>().enabled = false;
             play.Do("press A");
             string time = play.Text("Time");
             Assert.Equal("PAUSED", play.Text("Paused"));
             play.Do("wait 1");
             Assert.Equal(time, play.Text("Time"));
             play.Do("press A");
-            Game.player.GetComponent<CircleCollider2D>().enabled = false;
             play.KillBoss();
             string end = play.Watch(0.5);
             Assert.Contains("CombatText: Bonus 150pts.", end);

@@ -195,6 +195,7 @@ public class GameTests
         {
             play.StartGame("Normal");
             play.Do("wait 2.5");
+            Game.player.GetComponent<CircleCollider2D>().enabled = false;
             Normal.stage = 10;
             Normal.wave = 11;
             Normal.bossIndex = 5;
@@ -246,6 +247,7 @@ public class GameTests
         using (Play play = new Play())
         {
             play.StartGame("Normal");
+            Game.player.GetComponent<CircleCollider2D>().enabled = false;
             play.Do("wait 3", "press A");
             Assert.Equal("PAUSED", play.Text("Paused"));
             Assert.Equal(0f, Time.timeScale);
