@@ -68,7 +68,6 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {

@@ -16,7 +16,7 @@ namespace UnityEngine
         public static float frameTime = 1f / 60f;
         public static TextWriter output = Console.Out;
         public static bool quit;
-        public static int frameCount;
+        internal static int frameCount;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();

@@ -143,7 +143,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         public string text { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get; private set; }
 
         public WWW(string url, byte[] postData)
@@ -153,14 +152,13 @@ namespace UnityEngine
                 using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) })
                 {
                     HttpResponseMessage response = client.PostAsync(url, new ByteArrayContent(postData)).Result;
-                    text = response.Content.ReadAsStringAsync().Result;
-                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    text = response.IsSuccessStatusCode ? response.Content.ReadAsStringAsync().Result : "";
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
+                // An unreachable server leaves the answer empty, as in Unity.
                 text = "";
-                error = e.GetBaseException().Message;
             }
             isDone = true;
         }
