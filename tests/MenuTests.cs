@@ -168,16 +168,13 @@ public class MenuTests
     [Fact]
     public void AnUnreachableScoreServerLeavesTheBoardEmpty()
     {
-        using (new Scores(1))
+        using (Play play = new Play())
         {
-            using (Play play = new Play())
-            {
-                string shown = play.Do("press O", "wait 1", "press DOWN", "press O", "wait 1", "screen");
-                Assert.Contains("Error:", shown);
-                Assert.Contains("LeaderboardInfo: Normal Mode\\nTop 15", shown);
-                Assert.DoesNotContain("Rank:", shown);
-                Assert.Contains("selected: Filter", play.Do("press RIGHT", "screen"));
-            }
+            string shown = play.Do("press O", "wait 1", "press DOWN", "press O", "wait 1", "screen");
+            Assert.Contains("Error:", shown);
+            Assert.Contains("LeaderboardInfo: Normal Mode\\nTop 15", shown);
+            Assert.DoesNotContain("Rank:", shown);
+            Assert.Contains("selected: Filter", play.Do("press RIGHT", "screen"));
         }
     }
 

@@ -124,11 +124,15 @@ public sealed class Play : IDisposable
 /// <summary>A score server on this machine that the game's requests reach, as with http_proxy.</summary>
 public sealed class Scores : IDisposable
 {
+    // Outside a Scores block the game's requests go to a closed port on this machine.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void NoServer() { HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1"); }
+
     private readonly IWebProxy previous = HttpClient.DefaultProxy;
 
-    public Scores(int port = -1)
+    public Scores()
     {
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + (port < 0 ? new ScoreServer(0).Port : port));
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + new ScoreServer(0).Port);
     }
 
     public void Dispose() { HttpClient.DefaultProxy = previous; }
