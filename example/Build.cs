@@ -114,9 +114,9 @@ namespace Example
             return slider;
         }
 
-        public static EventSystem Events(Transform parent = null)
+        public static EventSystem Events()
         {
-            return Obj("EventSystem", parent).AddComponent<EventSystem>();
+            return Obj("EventSystem").AddComponent<EventSystem>();
         }
     }
 }

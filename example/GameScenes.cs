@@ -23,6 +23,7 @@ namespace Example
             public PauseMenu pause;
             public Boss boss;
             public GameObject[] bossPrefabs;
+            public SpriteRenderer background;
         }
 
         public static void Easy() { Waves(ModeType.EASY); }
@@ -69,7 +70,7 @@ namespace Example
             GameObject overlay = Obj("Hyperspace", null, false);
             overlay.AddComponent<MeshRenderer>();
             Hyperspace hyperspace = overlay.AddComponent<Hyperspace>();
-            hyperspace.backgroundRenderer = background;
+            hyperspace.backgroundRenderer = parts.background;
             hyperspace.backgrounds = new[] { Art("Space1"), Art("Space2"), Art("Space3"), Art("Space4"), Art("Space5") };
             normal.hyperspaceOverlay = overlay;
         }
@@ -99,8 +100,6 @@ namespace Example
             rush.tally = tally;
         }
 
-        private static SpriteRenderer background;
-
         private static Parts Common(ModeType mode)
         {
             Parts parts = new Parts();
@@ -125,7 +124,7 @@ namespace Example
             Animator(combatText.combatText.gameObject, Clip("Popup", 1f));
             game.combatTextPrefab = combatText;
 
-            background = Sprite(Obj("Background", null, new Vector3(0f, 0f, 0.01f)), "Space1");
+            parts.background = Sprite(Obj("Background", null, new Vector3(0f, 0f, 0.01f)), "Space1");
             StarControl stars = Obj("Stars").AddComponent<StarControl>();
             stars.starCount = 40;
             GameObject star = Prefab("Star");
@@ -164,7 +163,7 @@ namespace Example
             return hud;
         }
 
-        private static Player PlayerShip(HUDController hud)
+        private static void PlayerShip(HUDController hud)
         {
             GameObject go = Obj("Player", null, new Vector3(0f, -2f));
             go.tag = "Player";
@@ -189,7 +188,6 @@ namespace Example
             Collider(shot, 0.03f);
             shot.AddComponent<ShotController>().hitPrefab = Effect("ShotHit", 0.3f);
             player.shotPrefeb = shot;
-            return player;
         }
 
         private static GameObject PowerUpPrefab()
@@ -201,29 +199,21 @@ namespace Example
             return go;
         }
 
-        private static GameObject EnemyShot(string name, EnemyShotController.Type type, float speed)
-        {
-            GameObject go = Prefab(name);
-            go.transform.localScale = Vector3.one * 3f;
-            Sprite(go, name, 4f);
-            Collider(go, 0.02f);
-            EnemyShotController shot = go.AddComponent<EnemyShotController>();
-            shot.type = type;
-            shot.speed = speed;
-            return go;
-        }
-
-        private static readonly Dictionary<string, GameObject> shots = new Dictionary<string, GameObject>();
+        // One shot prefab of each type for the scene being built.
+        private static readonly Dictionary<EnemyShotController.Type, GameObject> shots = new Dictionary<EnemyShotController.Type, GameObject>();
 
         private static GameObject Shot(EnemyShotController.Type type)
         {
-            string name = type + "Shot";
-            if (!shots.TryGetValue(name, out GameObject shot) || shot == null)
-            {
-                shot = EnemyShot(name, type, type == EnemyShotController.Type.Charge ? 4f : 3f);
-                shots[name] = shot;
-            }
-            return shot;
+            if (shots.TryGetValue(type, out GameObject go)) return go;
+            go = Prefab(type + "Shot");
+            go.transform.localScale = Vector3.one * 3f;
+            Sprite(go, type + "Shot", 4f);
+            Collider(go, 0.02f);
+            EnemyShotController shot = go.AddComponent<EnemyShotController>();
+            shot.type = type;
+            shot.speed = type == EnemyShotController.Type.Charge ? 4f : 3f;
+            shots[type] = go;
+            return go;
         }
 
         /// <summary>A gun under parent, pointing down turned by angle, firing the given shot.</summary>
