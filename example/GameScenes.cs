@@ -253,11 +253,11 @@ namespace Example
 
         private static readonly float[][] enemyShapes =
         {
-            new[] { -2.5f, 3.5f, -1.5f, 2.8f, -1f, 1.5f, 0f, 0.8f, 1f, 1.5f, 1.5f, 2.8f, 2.5f, 3.5f },
+            new[] { -2.5f, 3.5f, -2.2f, 2.8f, -1f, 1.5f, 0f, 0.8f, 1f, 1.5f, 2.2f, 2.8f, 2.5f, 3.5f },
             new[] { -3f, 1.5f, -2.5f, 1.5f, -1f, 1.2f, 0f, 0.5f, 1f, 1.2f, 2.5f, 1.5f, 3f, 1.5f },
-            new[] { 0f, 3.5f, 0f, 2.8f, -1f, 1.8f, 0f, 0.8f, 1f, 1.8f, 0.5f, 2.8f, 0.5f, 3.5f },
+            new[] { 0f, 3.5f, -2.2f, 2.8f, -1f, 1.8f, 0f, 0.8f, 1f, 1.8f, 2.2f, 2.8f, 0.5f, 3.5f },
             new[] { -2.5f, 0.5f, -2.2f, 1f, -1f, 2f, 0f, 1.5f, 1f, 1f, 2.2f, 2f, 2.5f, 2.5f },
-            new[] { 2.5f, 3.5f, 1.5f, 2.5f, 0.5f, 0.5f, -0.5f, 1.5f, -1.5f, 0.5f, -2.2f, 2f, -2.5f, 3.5f },
+            new[] { 2.5f, 3.5f, 2.2f, 2.5f, 0.5f, 0.5f, -0.5f, 1.5f, -1.5f, 0.5f, -2.2f, 2f, -2.5f, 3.5f },
         };
 
         /// <summary>Paths 0-4 are the shapes; 5-9 are the same flown lower and the other way.</summary>
