@@ -262,8 +262,8 @@ public class Boss : MonoBehaviour
                 }
                 else if (type == 4)
                 {
-                    // Type 4 arrives here with travelTime 0, either just after the intro or after
-                    // FOURTH resets it, so the branch runs on entry to FIRST.
+                    // FollowPath wraps travelTime to exactly 0 once a forward pass ends, as
+                    // PathBackward does to 1 in THIRD, so the branch runs after each sweep.
                     if (travelTime == 0f)
                     {
                         // From here travelTime counts down 2 seconds while the boss holds still at

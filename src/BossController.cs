@@ -24,6 +24,11 @@ public class BossController : MonoBehaviour
 
     protected void Hit(int damage)
     {
+        // A hit during the death swell does nothing more.
+        if (hits <= 0)
+        {
+            return;
+        }
         AudioManager.instance.PlaySound2D("hit");
         hits -= damage;
 

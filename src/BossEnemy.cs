@@ -60,8 +60,12 @@ public class BossEnemy : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Escort ships explode along with their boss. isDead here does not stop further frames
-        // from starting KillSequence again.
+        // A ship whose kill sequence is running neither moves nor fires.
+        if (isDead)
+        {
+            return;
+        }
+        // Escort ships explode along with their boss.
         if(boss.isDead)
         {
             isDead = true;

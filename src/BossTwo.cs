@@ -259,7 +259,7 @@ public class BossTwo : BossController
         {
             percent += Time.deltaTime * speed;
             alphaCutoff = percent;
-            Mathf.Clamp(alphaCutoff, 0, 1);
+            alphaCutoff = Mathf.Clamp(alphaCutoff, 0, 1);
             teleportRenderer.material.SetFloat("_Cutoff", alphaCutoff);
 
             yield return null;
@@ -275,7 +275,7 @@ public class BossTwo : BossController
             yield return null;
             percent += Time.deltaTime * speed;
             alphaCutoff = 1 - percent;
-            Mathf.Clamp(alphaCutoff, 0, 1);
+            alphaCutoff = Mathf.Clamp(alphaCutoff, 0, 1);
             teleportRenderer.material.SetFloat("_Cutoff", alphaCutoff);
         }
         teleportRenderer.gameObject.SetActive(false);

@@ -28,7 +28,7 @@ public class CatmullRomSpline {
         int i = t >= 1 ? spanCount - 1 : (int)calcTime;
         calcTime = calcTime - i;
 
-        return CalculateAt(i, calcTime);
+        return CalculateAt(isLooping ? i : i + 1, calcTime);
     }
 
     //Calculate position

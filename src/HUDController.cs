@@ -125,7 +125,10 @@ public class HUDController : MonoBehaviour
     {
         for (int i = 0; i < count; i++)
         {
-            Destroy(shieldDisplay.transform.GetChild(i).gameObject);
+            // Taken off the meter at once, since Destroy waits for the end of the frame.
+            Transform bar = shieldDisplay.transform.GetChild(0);
+            bar.SetParent(null);
+            Destroy(bar.gameObject);
         }
         SetShieldBarSprites();
     }

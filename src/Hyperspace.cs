@@ -47,7 +47,7 @@ public class Hyperspace : MonoBehaviour
         {
             percent += Time.deltaTime * speed;
             alphaCutoff = 1 - percent;
-            Mathf.Clamp(alphaCutoff, 0f, 1f);
+            alphaCutoff = Mathf.Clamp(alphaCutoff, 0f, 1f);
             offsetSpeed = percent / 4;
 
             backgroundRenderer.transform.position = new Vector3(0, -(percent / 2), 0.01f);
@@ -81,7 +81,7 @@ public class Hyperspace : MonoBehaviour
         {
             percent += Time.deltaTime * speed;
             alphaCutoff = percent;
-            Mathf.Clamp(alphaCutoff, 0f, 1f);
+            alphaCutoff = Mathf.Clamp(alphaCutoff, 0f, 1f);
             offsetSpeed = (1f - percent) / 4;
 
             backgroundRenderer.transform.position = new Vector3(0, ((1f - percent) / 2), 0.01f);

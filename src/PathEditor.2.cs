@@ -127,6 +127,8 @@ public class PathEditor : MonoBehaviour
 		{
 			Destroy(child.gameObject);
 		}
+		// Destroy waits for the end of the frame; detached, the old buttons leave childCount.
+		folderContent.DetachChildren();
 
 		char[] seperator = { '\\', '/' };
 

@@ -37,6 +37,7 @@ public class Player : MonoBehaviour
     private float timer = 0f;
     private int shield, maxShield = 1;
     private float prevRTValue = 0f;
+    private System.Collections.IEnumerator powerUpRoutine;
 
     private void Start()
     {
@@ -157,9 +158,9 @@ public class Player : MonoBehaviour
             if (state == DEAD)
             {
                 // While DEAD the timer runs and a life is spent once it reaches 1 s; a respawn
-                // happens only if lives remain.
+                // happens only if lives remain, and lives stops at -1, which ends the game.
                 timer += Time.deltaTime;
-                if (timer >= 1f)
+                if (timer >= 1f && lives >= 0)
                 {
                     lives--;                
                     if (lives > 0)
@@ -260,7 +261,8 @@ public class Player : MonoBehaviour
     /// </summary>
     public void powerUpShots()
     {
-        StartCoroutine(RunPowerUp());
+        powerUpRoutine = RunPowerUp();
+        StartCoroutine(powerUpRoutine);
 
         numShots++;
         // Capped at 3 because Shoot only has volleys for 1, 2 and 3.
@@ -356,7 +358,7 @@ public class Player : MonoBehaviour
         thruster_SpriteRenderer.enabled = false;
         if (powerUpEffect.activeSelf)
         {
-            StopCoroutine(RunPowerUp());
+            StopCoroutine(powerUpRoutine);
             powerUpEffect.SetActive(false);
         }
         StartCoroutine(KillSequence());

@@ -68,6 +68,11 @@ public class Satellite : MonoBehaviour
 
     private void Hit(int damage)
     {
+        // A hit during the death swell does nothing more.
+        if (hits <= 0)
+        {
+            return;
+        }
         AudioManager.instance.PlaySound2D("hit");
 
         hits -= damage;

@@ -47,6 +47,11 @@ public class WingControl : MonoBehaviour {
 
 	void Hit (int damage) {
 
+		// A hit during the death swell does nothing more.
+		if (hits <= 0) {
+			return;
+		}
+
 		AudioManager.instance.PlaySound2D("hit");
 
 		hits -= damage;
@@ -55,7 +60,6 @@ public class WingControl : MonoBehaviour {
 
         StartCoroutine(Flash(0.1f));
 
-		// More hits while the kill sequence runs can start it again.
 		if (hits <= 0) {
 			StartCoroutine (KillSequence ());
 		}

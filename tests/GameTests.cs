@@ -170,11 +170,17 @@ public class GameTests
             Assert.Contains("CombatText: WARNING!!!", intro);
             Assert.Contains("Wave: Wave: B", intro);
             FirstBoss boss = Runtime.SceneObjects().Select(o => o.GetComponent<FirstBoss>()).Single(b => b != null);
-            for (int i = 0; i < 20; i++)
+            int score = Game.score;
+            for (int i = 0; i < 19; i++)
             {
                 Play.Shoot(boss);
                 play.Do("wait 0.05");
             }
+            // The last two shots land on the same frame: the second hits the swelling wreck.
+            Play.Shoot(boss);
+            Play.Shoot(boss);
+            play.Do("wait 0.05");
+            Assert.Equal(score + 20 * 5 + 150, Game.score);
             string end = play.Watch(1);
             Assert.Contains("CombatText: Bonus 150pts.", end);
             Assert.True(boss == null);

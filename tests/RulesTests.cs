@@ -130,8 +130,16 @@ public class RulesTests
             Assert.True(boss.energyShield.GetComponent<Animator>().GetBool("Hit"));
             play.Do("wait 0.3");
             Assert.False(boss.energyShield.GetComponent<Animator>().GetBool("Hit"));
-            foreach (Satellite s in Runtime.SceneObjects().Select(o => o.GetComponent<Satellite>()).Where(s => s != null).ToList()) Hit(play, s, 5);
-            play.Do("wait 0.5");
+            foreach (Satellite s in Runtime.SceneObjects().Select(o => o.GetComponent<Satellite>()).Where(s => s != null).ToList())
+            {
+                Hit(play, s, 4);
+                // The fifth shot kills it; the sixth, on the same frame, finds it dying.
+                Play.Shoot(s);
+                Play.Shoot(s);
+                play.Do("wait 0.2");
+                Assert.Single(Runtime.SceneObjects(), o => o.name.StartsWith("SatelliteExplosion"));
+                play.Do("wait 0.5");
+            }
             Assert.False(boss.energyShield.gameObject.activeSelf);
             Hit(play, boss, 20);
             Assert.Equal(20, boss.hits);
@@ -149,7 +157,10 @@ public class RulesTests
             Assert.Equal(3, boss.type);
             Hit(play, boss, 3);
             Assert.Equal(30, boss.hits);
-            Hit(play, boss.leftWing, 15);
+            // Sixteen shots on one frame: the wing takes fifteen, 75 points, and no more.
+            for (int i = 0; i < 16; i++) Play.Shoot(boss.leftWing);
+            play.Do("wait 0.2");
+            Assert.Equal(75, Game.score);
             Hit(play, boss.rightWing, 15);
             play.Do("wait 5");
             Assert.Equal(Boss.Phase.SECOND, boss.phase);
@@ -173,6 +184,14 @@ public class RulesTests
             Assert.Equal(4, Runtime.SceneObjects().Count(o => o.GetComponent<BossEnemy>() != null));
             play.Do("wait 0.5");
             Assert.Equal(Boss.Phase.THIRD, boss.phase);
+            // The boss dies with its ships about: each ship swells once, not again each frame, and explodes.
+            BossEnemy[] ships = Runtime.SceneObjects().Select(o => o.GetComponent<BossEnemy>()).Where(e => e != null).ToArray();
+            float size = ships[0].transform.localScale.x;
+            for (int i = 0; i < 75; i++) Play.Shoot(boss);
+            play.Do("wait 0.2");
+            Assert.True(boss.isDead);
+            Assert.All(ships, e => Assert.InRange(e.transform.localScale.x, size * 1.25f, size * 1.31f));
+            Assert.Equal(4, Runtime.SceneObjects().Count(o => o.name.StartsWith("EnemyExplosion")));
         }
     }
 }

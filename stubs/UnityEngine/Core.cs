@@ -153,6 +153,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+        public void DetachChildren() { foreach (Transform child in children.ToList()) child.SetParent(null); }
 
         public Vector3 lossyScale
         {
