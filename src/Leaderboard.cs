@@ -148,7 +148,7 @@ public class Leaderboard : MonoBehaviour
         if (my_score)
         {
             lbScrollRect.verticalNormalizedPosition = (regularLeaderboard.Length > 1)
-                ? 1f - Mathf.Clamp01((float)entryIndex / (float)(regularLeaderboard.Length - 1))
+                ? 1f - Mathf.Clamp01((float)entryIndex / (regularLeaderboard.Length - 1))
                 : 1f;
         }
         else

@@ -280,7 +280,7 @@ public class PathEditor : MonoBehaviour
 		// and -1.25.
 		length = Mathf.Clamp(length, 5, 13);
 		Vector3[] path = new Vector3[length];
-		float xDis = 5f / (float)(length - 3);
+		float xDis = 5f / (length - 3);
 		for (int i = 0; i < length; i++)
 		{
 			if (i < 2)

@@ -192,7 +192,7 @@ public class Player : MonoBehaviour
                     // 1st row
                     ////////////////////////////////
                     shotCount += 1;
-                    GameObject shotObj1 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(0f, halfSize.y), transform.rotation);
+                    GameObject shotObj1 = Instantiate(shotPrefeb, transform.position + new Vector3(0f, halfSize.y), transform.rotation);
                     // Each shot reports its destruction, which decrements shotCount; without this
                     // the cap would be reached and firing would stop.
                     shotObj1.GetComponent<ShotController>().OnDeath += ShotDied;
@@ -206,14 +206,14 @@ public class Player : MonoBehaviour
                     shotCount += 1;
                     // The two side shots sit 0.133 units either side and start half as high up the
                     // ship as the centre shot.
-                    shotObj1 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(-0.133f, halfSize.y / 2), transform.rotation);
+                    shotObj1 = Instantiate(shotPrefeb, transform.position + new Vector3(-0.133f, halfSize.y / 2), transform.rotation);
                     shotObj1.GetComponent<ShotController>().OnDeath += ShotDied;
 
                     ////////////////////////////////
                     // 1st row - 2nd shot
                     ////////////////////////////////
                     shotCount += 1;
-                    GameObject shotObj2 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(0.133f, halfSize.y / 2), transform.rotation);
+                    GameObject shotObj2 = Instantiate(shotPrefeb, transform.position + new Vector3(0.133f, halfSize.y / 2), transform.rotation);
                     shotObj2.GetComponent<ShotController>().OnDeath += ShotDied;
                     break;             
                case 3:
@@ -223,7 +223,7 @@ public class Player : MonoBehaviour
                     // 1st row - 1 shot
                     ////////////////////////////////
                     shotCount += 1;
-                    shotObj1 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(0f, halfSize.y), transform.rotation);
+                    shotObj1 = Instantiate(shotPrefeb, transform.position + new Vector3(0f, halfSize.y), transform.rotation);
                     shotObj1.GetComponent<ShotController>().OnDeath += ShotDied;
 
                     ////////////////////////////////
@@ -231,13 +231,13 @@ public class Player : MonoBehaviour
                     ////////////////////////////////
                     // 1st shot
                     shotCount += 1;
-                    shotObj1 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(-0.133f, halfSize.y / 2), transform.rotation);
+                    shotObj1 = Instantiate(shotPrefeb, transform.position + new Vector3(-0.133f, halfSize.y / 2), transform.rotation);
                     shotObj1.GetComponent<ShotController>().OnDeath += ShotDied;
 
                     ////////////////////////////////
                     // 2nd shot
                     shotCount += 1;
-                    shotObj2 = (GameObject)Instantiate(shotPrefeb, transform.position + new Vector3(0.133f, halfSize.y / 2), transform.rotation);
+                    shotObj2 = Instantiate(shotPrefeb, transform.position + new Vector3(0.133f, halfSize.y / 2), transform.rotation);
                     shotObj2.GetComponent<ShotController>().OnDeath += ShotDied;
                     break;
                 default:

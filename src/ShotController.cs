@@ -40,7 +40,7 @@ public class ShotController : MonoBehaviour
             OnDeath();
         }
 
-        GameObject hitObj = (GameObject)Instantiate(hitPrefab, transform.position, transform.rotation).gameObject;
+        GameObject hitObj = Instantiate(hitPrefab, transform.position, transform.rotation).gameObject;
         // The hit effect is removed after 0.5 s.
         Destroy(hitObj, 0.5f);
         Destroy(gameObject);

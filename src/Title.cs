@@ -182,7 +182,7 @@ public class Title : MonoBehaviour {
             // The FPS readout refreshes four times per second. Subtracting the interval instead of
             // zeroing keeps leftover time, although frameCount restarts at zero.
             if (fpsTimer > (1.0f / fpsUpdateRate)) {
-                fpsText.text = "FPS: " + ((float)frameCount / (float)fpsTimer).ToString("0.0");
+                fpsText.text = "FPS: " + (frameCount / fpsTimer).ToString("0.0");
                 frameCount = 0;
                 fpsTimer -= (1.0f / fpsUpdateRate);
             }
@@ -379,11 +379,11 @@ public class Title : MonoBehaviour {
         masterText.text = "Master Volume: " + Mathf.RoundToInt(AudioManager.instance.masterVolume * 10.0f).ToString("00");
         // The slider works in whole steps from 0 to 10, matching the ±1 changes in
         // UpdateOptionInfo.
-        masterSlider.value = (float)Mathf.RoundToInt(AudioManager.instance.masterVolume * 10.0f);
+        masterSlider.value = Mathf.RoundToInt(AudioManager.instance.masterVolume * 10.0f);
         musicText.text = "Music Volume: " + Mathf.RoundToInt(AudioManager.instance.musicVolume * 10.0f).ToString("00");
-        musicSlider.value = (float)Mathf.RoundToInt(AudioManager.instance.musicVolume * 10.0f);
+        musicSlider.value = Mathf.RoundToInt(AudioManager.instance.musicVolume * 10.0f);
         effectsText.text = "Effects Volume: " + Mathf.RoundToInt(AudioManager.instance.effectsVolume * 10.0f).ToString("00");
-        effectsSlider.value = (float)Mathf.RoundToInt(AudioManager.instance.effectsVolume * 10.0f);
+        effectsSlider.value = Mathf.RoundToInt(AudioManager.instance.effectsVolume * 10.0f);
         volumeCheck = true;
 
         firstSelected = true;
