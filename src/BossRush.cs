@@ -53,8 +53,7 @@ public class BossRush : MonoBehaviour
         if(!gameOver.gameObject.activeSelf)
         {
 
-            bool s = false;
-            s = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+            bool s = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
             if(s)
             {
                 // A pause toggle on controller 0; timeScale 0 also halts the boss timers that use

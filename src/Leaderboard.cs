@@ -26,9 +26,8 @@ public class Leaderboard : MonoBehaviour
     private void Update()
     {
         // Get the y value of the controller or dpad
-        float YValue = 0f;
         // Negated so up is positive, matching the D-pad overrides below.
-        YValue = -OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_Y);
+        float YValue = -OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_Y);
         if (OuyaSDK.OuyaInput.GetButton(0, OuyaSDK.OuyaController.BUTTON_DPAD_UP))
         {
             YValue = 1f;

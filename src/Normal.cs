@@ -85,8 +85,7 @@ public class Normal : MonoBehaviour
 	{
 		if(!gameOver.gameObject.activeSelf && !demoGameOver.gameObject.activeSelf)
 		{
-			bool start = false;
-			start = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+			bool start = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
 
 			if(start)
 			{

@@ -67,8 +67,7 @@ public class Player : MonoBehaviour
             // movement and shooting
             if (state != DEAD)
             {
-                float mvtAxis = 0;
-                mvtAxis = OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_X);
+                float mvtAxis = OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_LS_X);
 
                 // The D-pad overrides the stick when held; right wins if both sides are pressed.
                 if (OuyaSDK.OuyaInput.GetButton(0, OuyaSDK.OuyaController.BUTTON_DPAD_RIGHT))
@@ -98,16 +97,14 @@ public class Player : MonoBehaviour
                 transform.position = newPos;
 
                 // shoot - O button on OUYA controller
-                bool btn_A = false;
-                btn_A = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
+                bool btn_A = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
                 if (btn_A)
                 {
                     Shoot();
                 }
 
                 // shoot - R2 trigger on OUYA controller (simulate only one shot per press)
-                float currRTValue = 0f;
-                currRTValue = OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_R2);
+                float currRTValue = OuyaSDK.OuyaInput.GetAxisRaw(0, OuyaSDK.OuyaController.AXIS_R2);
                 // Fires only on the frame R2 crosses 0.5 upward; holding the trigger fires once.
                 if (prevRTValue < 0.5f && currRTValue >= 0.5f)
                 {

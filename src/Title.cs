@@ -632,8 +632,7 @@ public class Title : MonoBehaviour {
             }
         }
         prevYValue = yValue;
-        float xValue = 0.0f;
-        xValue = OuyaInput.GetAxisRaw(0, 0);
+        float xValue = OuyaInput.GetAxisRaw(0, 0);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_RIGHT)) {
             xValue = 1.0f;
         } 
@@ -670,8 +669,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if( cancel) {
             StartTitle();
         }
@@ -767,8 +765,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if( cancel) {
             StartTitle();
         }
@@ -788,8 +785,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if (cancel) {
             TransitionFromControlLayout();
         }
@@ -809,8 +805,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if (cancel) {
             TransitionFromCredits();
         }
@@ -862,8 +857,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if (cancel) {
             TransitionFromLeaderBoard();
         }
@@ -900,8 +894,7 @@ public class Title : MonoBehaviour {
         }
         prevXValue = xValue;
 
-        bool submit = false;
-        submit = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_O);
+        bool submit = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_O);
         if( submit) {
             switch( menuIndex) {
                 case 0:
@@ -916,8 +909,7 @@ public class Title : MonoBehaviour {
             }
         }
 
-        bool cancel = false;
-        cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+        bool cancel = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
         if( cancel) {
             AudioManager.instance.PlaySound2D("back");
             TransitionFromQuit();
