@@ -29,7 +29,7 @@ public class StarControl : MonoBehaviour
         for (int i = 0; i < starCount; i++)
         {
             // Bigger stars fall faster: scale 3 moves 0.025 units a frame.
-            Vector3 move = new Vector3(0f, stars[i].localScale.x / 120f);
+            Vector3 move = new Vector3(0f, stars[i].localScale.x / Game.pixelsPerUnit);
             if (Game.player != null)
             {
                 // Stars drift against the ship's sideways motion, more for faster stars.

@@ -236,8 +236,8 @@ public class Title : MonoBehaviour {
 
     void UpdateMainMenu() {
 
-        // Axis 1 is negated so that up is positive, matching the d-pad overrides below.
-        float yValue = -OuyaInput.GetAxisRaw(0, 1);
+        // The Y axis is negated so that up is positive, matching the d-pad overrides below.
+        float yValue = -OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_Y);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_UP)) {
             yValue = 1.0f;
         }
@@ -597,7 +597,7 @@ public class Title : MonoBehaviour {
 
     void UpdateModeSelect() {
 
-        float yValue = -OuyaInput.GetAxisRaw(0, 1);
+        float yValue = -OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_Y);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_UP)) {
             yValue = 1.0f;
         } 
@@ -632,7 +632,7 @@ public class Title : MonoBehaviour {
             }
         }
         prevYValue = yValue;
-        float xValue = OuyaInput.GetAxisRaw(0, 0);
+        float xValue = OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_X);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_RIGHT)) {
             xValue = 1.0f;
         } 
@@ -677,7 +677,7 @@ public class Title : MonoBehaviour {
 
     void UpdateOptionInfo() {
 
-        float yValue = -OuyaInput.GetAxisRaw(0, 1);
+        float yValue = -OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_Y);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_UP)) {
             yValue = 1.0f;
         }
@@ -706,7 +706,7 @@ public class Title : MonoBehaviour {
         }
         prevYValue = yValue;
 
-        float xValue = OuyaInput.GetAxisRaw(0, 0);
+        float xValue = OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_X);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_RIGHT)) {
             xValue = 1.0f;
         } 
@@ -813,7 +813,7 @@ public class Title : MonoBehaviour {
 
     void UpdateLeaderboard() {
 
-        float xValue = OuyaInput.GetAxisRaw(0, 0);
+        float xValue = OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_X);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_RIGHT)) {
             xValue = 1.0f;
         }
@@ -865,7 +865,7 @@ public class Title : MonoBehaviour {
 
     void UpdateQuit() {
 
-        float xValue = OuyaInput.GetAxisRaw(0, 0);
+        float xValue = OuyaInput.GetAxisRaw(0, OuyaController.AXIS_LS_X);
         if (OuyaInput.GetButton(0, OuyaController.BUTTON_DPAD_RIGHT)) {
             xValue = 1.0f;
         }
