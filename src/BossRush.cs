@@ -53,8 +53,8 @@ public class BossRush : MonoBehaviour
         if(!gameOver.gameObject.activeSelf)
         {
 
-            bool s = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
-            if(s)
+            bool start = OuyaInput.GetButtonDown(0, OuyaController.BUTTON_A);
+            if(start)
             {
                 // A pause toggle on controller 0; timeScale 0 also halts the boss timers that use
                 // deltaTime.

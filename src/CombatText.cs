@@ -9,8 +9,8 @@ public class CombatText : MonoBehaviour
     {
         // The object destroys itself after the current clip's length, so an Animator holding a
         // clip in layer 0 is required.
-        AnimatorClipInfo test = combatText.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0];
-        Destroy(this.gameObject, test.clip.length);
+        AnimatorClipInfo clipInfo = combatText.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0];
+        Destroy(this.gameObject, clipInfo.clip.length);
     }
 
     public void SetText(string t)

@@ -128,8 +128,8 @@ public class GameOver : MonoBehaviour
 
                 prevYValue = YValue;
 
-                bool uni = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
-                if (uni)
+                bool submit = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
+                if (submit)
                 {
                     switch (menuIndex)
                     {

@@ -379,8 +379,8 @@ public class Normal : MonoBehaviour
 			if(Game.s_Mode == ModeType.HARD && powupCounter == 2 && Game.player.getNumShots() < 3)
 			{
 				powupCounter = 0;
-				PowerUp sa = Instantiate(powerUpPrefab, new Vector3(0f, 2.75f), Quaternion.identity).GetComponent<PowerUp>();
-				sa.SetVelocity(new Vector3(0f, -4f));
+				PowerUp powerUp = Instantiate(powerUpPrefab, new Vector3(0f, 2.75f), Quaternion.identity).GetComponent<PowerUp>();
+				powerUp.SetVelocity(new Vector3(0f, -4f));
 			}
 
 			return (25 * perfectCounter * (CalculateStageMultiplier()));
@@ -409,8 +409,8 @@ public class Normal : MonoBehaviour
 				|| Game.s_Mode == ModeType.NORMAL && powupKillCount >= 10)
 			{
 				powupKillCount = 0;
-				PowerUp sa = Instantiate(powerUpPrefab, enemy.transform.position, enemy.transform.rotation).GetComponent<PowerUp>();
-				sa.SetVelocity(new Vector3(-enemy.transform.position.x / 1.5f, 5f));
+				PowerUp powerUp = Instantiate(powerUpPrefab, enemy.transform.position, enemy.transform.rotation).GetComponent<PowerUp>();
+				powerUp.SetVelocity(new Vector3(-enemy.transform.position.x / 1.5f, 5f));
 			}
 		}
 	}
@@ -424,8 +424,8 @@ public class Normal : MonoBehaviour
 		
 		if(Game.s_Mode != ModeType.HARD)
 		{
-			PowerUp sa = Instantiate(powerUpPrefab, Game.player.transform.position, Game.player.transform.rotation).GetComponent<PowerUp>();
-			sa.SetVelocity(new Vector3(-Game.player.transform.position.x / 1.5f, 8f));
+			PowerUp powerUp = Instantiate(powerUpPrefab, Game.player.transform.position, Game.player.transform.rotation).GetComponent<PowerUp>();
+			powerUp.SetVelocity(new Vector3(-Game.player.transform.position.x / 1.5f, 8f));
 		}
 	}
 

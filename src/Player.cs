@@ -97,8 +97,8 @@ public class Player : MonoBehaviour
                 transform.position = newPos;
 
                 // shoot - O button on OUYA controller
-                bool btn_A = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
-                if (btn_A)
+                bool btn_O = OuyaSDK.OuyaInput.GetButtonDown(0, OuyaSDK.OuyaController.BUTTON_O);
+                if (btn_O)
                 {
                     Shoot();
                 }
