@@ -154,25 +154,25 @@ public class HUDController : MonoBehaviour
         {
             if (value == 0)
             {
-                barsToAdd = shieldDisplay.transform.childCount;
+                barsToSub = shieldDisplay.transform.childCount;
             }
             else
             {
-                barsToAdd = shieldDisplay.transform.childCount - (value + 1);
+                barsToSub = shieldDisplay.transform.childCount - (value + 1);
             }
         }
         else
         {
-            barsToSub = value - (shieldDisplay.transform.childCount - 1);
+            barsToAdd = value - (shieldDisplay.transform.childCount - 1);
         }
 
-        if (barsToAdd > 0)
+        if (barsToSub > 0)
         {
-            SubtractShield(barsToAdd);
+            SubtractShield(barsToSub);
         }
-        else if (barsToSub > 0)
+        else if (barsToAdd > 0)
         {
-            AddShield(barsToSub);
+            AddShield(barsToAdd);
         }
 
         if (value > 0)
