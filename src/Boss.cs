@@ -653,9 +653,7 @@ public class Boss : MonoBehaviour
     {
         SplinePath sp = bossPaths[p];
 
-        CatmullRomSpline path= new CatmullRomSpline(sp.controlPoints, sp.isLooping);
-
-        return path;
+        return new CatmullRomSpline(sp.controlPoints, sp.isLooping);
     }
 
     private void CreateGun(int type, Vector3 location, float angle = 0f)

@@ -69,30 +69,29 @@ public class BossTwo : BossController
     }
 
     /// <summary>
-    /// The local velocity holds the next position, not a speed; x is clamped to ±1.5 and reaching a
-    /// wall cancels the dodge.
+    /// Moves by velocity; x is clamped to ±1.5 and reaching a wall cancels the dodge.
     /// </summary>
     void Update()
     {
         Vector3 pos = transform.position;
-        Vector3 velocity = new Vector3(pos.x + (Time.deltaTime * this.velocity), pos.y);
-        if(velocity.x < -1.5f)
+        Vector3 newPos = new Vector3(pos.x + (Time.deltaTime * this.velocity), pos.y);
+        if(newPos.x < -1.5f)
         {
-            velocity.x = -1.5f;
+            newPos.x = -1.5f;
             this.velocity = 0;
             dodging = false;
             dodgeTimer = 0;
             dodgeDir = 0;
         }
-        else if(velocity.x > 1.5f)
+        else if(newPos.x > 1.5f)
         {
-            velocity.x = 1.5f;
+            newPos.x = 1.5f;
             this.velocity = 0;
             dodging = false;
             dodgeTimer = 0;
             dodgeDir = 0;
         }
-        transform.position = velocity;
+        transform.position = newPos;
 
 
         // Speed decays toward zero by 0.2 each frame without crossing zero, so how fast it stops
@@ -139,10 +138,9 @@ public class BossTwo : BossController
 
     IEnumerator DodgeAndFirePhase()
     {
-        RaycastHit2D[] hits;
-        // Hits here is the raycast array; this.hits is the boss health, and this phase ends when
-        // health falls to 15.
-        while (this.hits > 15)
+        RaycastHit2D[] shotHits;
+        // This phase ends when the boss health falls to 15.
+        while (hits > 15)
         {
             //Shooting phase.
             if (shooting)
@@ -172,25 +170,25 @@ public class BossTwo : BossController
             {
                 // A 0.75 radius circle swept 1.5 units downward detects player shots heading
                 // toward the boss.
-                hits = Physics2D.CircleCastAll(transform.position, 0.75f, Vector2.down, 1.5f, playerShotMask);
-                if (!dodging && hits.Length > 0)
+                shotHits = Physics2D.CircleCastAll(transform.position, 0.75f, Vector2.down, 1.5f, playerShotMask);
+                if (!dodging && shotHits.Length > 0)
                 {
                     dodging = true;
                     dodgeTimer = 0.2f;
 
                     //Check look at (0.4 distance) so that it doesnt just move into a shot
-                    float lookAt = transform.position.x - hits[0].point.x;
+                    float lookAt = transform.position.x - shotHits[0].point.x;
                     if(transform.position.x > 1.25f && lookAt > 0f && lookAt < 0.4f)
                     {
-                        dodgeDir = -Mathf.Sign(transform.position.x - hits[0].point.x) * 0.6f;
+                        dodgeDir = -Mathf.Sign(transform.position.x - shotHits[0].point.x) * 0.6f;
                     }
                     else if(transform.position.x < -1.25f && lookAt < 0f && lookAt > -0.4f)
                     {
-                        dodgeDir = -Mathf.Sign(transform.position.x - hits[0].point.x) * 0.6f;
+                        dodgeDir = -Mathf.Sign(transform.position.x - shotHits[0].point.x) * 0.6f;
                     }
                     else
                     {
-                        dodgeDir = Mathf.Sign(transform.position.x - hits[0].point.x) * 0.6f;
+                        dodgeDir = Mathf.Sign(transform.position.x - shotHits[0].point.x) * 0.6f;
                     }
                     this.velocity = Mathf.Clamp(this.velocity, -maxMoveSpeed, maxMoveSpeed);
                 }
