@@ -28,7 +28,7 @@ public class DemoGameOver : MonoBehaviour
     void Update()
     {      
         // Counts down a fixed 1/60 per frame, not real time, so the delay varies with frame rate.
-        if (waitTime > 0f) { waitTime -= 0.016666668f; }
+        if (waitTime > 0f) { waitTime -= 1f / 60f; }
         else if (!DemoMenuButtons[0].activeSelf) { 
             DemoMenuButtons[0].SetActive(true);           
             // Marks the selection as code driven, so ButtonSelect skips the sound once.

@@ -77,7 +77,7 @@ public class GameOver : MonoBehaviour
         //-------------------------------------
         if (waitTime > 0f)
         {
-            waitTime -= 0.016666668f;
+            waitTime -= 1f / 60f;
         }
         else
         {
